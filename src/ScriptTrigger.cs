@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScriptTrigger : MonoBehaviour
+{
+    public int scriptTriggerNumber;
+}
