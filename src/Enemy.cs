@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Enemy : MonoBehaviour
+{
+    public int healthPoints;
+    public bool invincible;
+    public bool isDead;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Options : MonoBehaviour
+{
+    public GameObject buttonDescription;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PauseScreen : MonoBehaviour
+{
+    public GameObject ailmentLogo;
+    public GameObject blackScreen;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PlayerText : MonoBehaviour
+{
+    public Text textComponent;
+    public bool playerFinishedTalking;
+}
