@@ -29,7 +29,10 @@ public static class Scenes
         GameObject go = new GameObject(name);
         go.transform.position = new Vector3(x, 0f, 0f);
         if (parent != null)
+        {
             go.transform.parent = parent.transform;
+            go.transform.position = parent.transform.position;
+        }
         return go;
     }
 
@@ -145,7 +148,7 @@ public static class Scenes
         MakeEnemy("Sniper", 25f);
         Enemy guard = MakeEnemy("ShieldGuard", 40f);
         guard.invincible = true;
-        AddShield(Make("GuardShield", guard.gameObject, 40f), 30, hitPoint);
+        AddShield(Make("GuardShield", guard.gameObject), 30, hitPoint);
         Enemy boss = MakeEnemy("Boss", 60f);
         boss.healthPoints = 500;
         boss.gameObject.AddComponent<Boss>();
