@@ -58,14 +58,23 @@ public static class Program
         {
             int frames = (int)Math.Round(double.Parse(words[1], CultureInfo.InvariantCulture) * 30);
             for (int i = 0; i < frames; i++)
-                EngineLoop.RunFrame(FrameTime);
+                Frame();
             return;
         }
         if (words[0] == "shoot")
             Shoot(Enum.Parse<Bullet.BulletType>(words[1]), int.Parse(words[2]), words.Length > 3 ? words[3] : "EnemyBullet");
         else
             Press(words);
+        Frame();
+    }
+
+    // A scene loaded at the end of a frame runs its first frame too, so that the screen shows it started.
+    static void Frame()
+    {
+        string scene = SceneManager.GetActiveScene().name;
         EngineLoop.RunFrame(FrameTime);
+        if (SceneManager.GetActiveScene().name != scene)
+            EngineLoop.RunFrame(FrameTime);
     }
 
     static void Press(string[] words)
