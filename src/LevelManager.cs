@@ -633,7 +633,7 @@ public class LevelManager : MonoBehaviour {
             if (attackController.IsEnemyAround || (companionAttackController.gameObject.activeSelf && companionAttackController.IsEnemyAround))
             {
                 minimap.Play("MinimapClose");
-                if (!GlobalControl.control.weaponryOn)
+                if (GlobalControl.control.weaponryOn)
                 {
                     gunShopAnim.Play("GunShopButtonHide");    
                 }

@@ -74,11 +74,19 @@ public class LevelTests : GameTest
         Assert.Equal("MinimapPopUp", State("Minimap"));
     }
 
-    [Fact]
-    public void GunShopButtonShowsWithItsSoundOnceWhileWeaponryIsOn()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void GunShopButtonShowsWithItsSoundOnceWhileWeaponryIsOnAndHidesNearEnemies(bool companionPlaced)
     {
-        Program.Start("Level1");
+        Scenes.Register();
+        EngineLoop.Reset();
+        SceneManager.LoadScene("Level1");
+        EngineLoop.RunFrame(Program.FrameTime);
         LevelManager level = Find<LevelManager>();
+        // A level may place its companion active, so that LevelManager finds its attack controller.
+        level.companions[0].SetActive(companionPlaced);
+        EngineLoop.RunFrame(Program.FrameTime);
         AudioSource efx = SoundManager.instance.efxSource;
         Assert.False(Active("GunShopButton"));
         Control.weaponryOn = true;
@@ -88,6 +96,9 @@ public class LevelTests : GameTest
         efx.clip = null;
         Do("wait 0.5");
         Assert.Null(efx.clip);
+        Enemy("Soldier").transform.position = new Vector3(8f, 0f, 0f);
+        Do("wait 0.1");
+        Assert.Equal("GunShopButtonHide", State("GunShopButton"));
     }
 
     [Fact]
