@@ -9,7 +9,7 @@ public class Shield : MonoBehaviour
     private Animator anim;
     public GameObject hitPoint;
 
-    private int createOnce;
+    private int hitRoll;
 
     // Use this for initialization
     private void Start()
@@ -56,8 +56,8 @@ public class Shield : MonoBehaviour
 
             else if (bullet.bulletType == Bullet.BulletType.railgunBullet || bullet.bulletType == Bullet.BulletType.flameBullet)
             {
-                createOnce = Random.Range(1, 10);
-                if (createOnce == 2)
+                hitRoll = Random.Range(1, 10);
+                if (hitRoll == 2)
                 {
                     ShieldHit(bullet.HitPoints);
                     GameObject normHP = Instantiate(hitPoint, transform.position, transform.rotation);
@@ -111,8 +111,8 @@ public class Shield : MonoBehaviour
 
             else if(bullet.bulletType == Bullet.BulletType.railgunBullet)
             {
-                createOnce = Random.Range(1, 10);
-                if (createOnce == 2)
+                hitRoll = Random.Range(1, 10);
+                if (hitRoll == 2)
                 {
                     ShieldHit(bullet.HitPoints);
                     GameObject normHP = Instantiate(hitPoint, transform.position, transform.rotation);
@@ -124,8 +124,8 @@ public class Shield : MonoBehaviour
 
             else if(bullet.bulletType == Bullet.BulletType.engineerBossBullet)
             {
-                createOnce = Random.Range(1, 10);
-                if (createOnce == 2)
+                hitRoll = Random.Range(1, 10);
+                if (hitRoll == 2)
                 {
                     ShieldHit(bullet.HitPoints);
                     GameObject normHP = Instantiate(hitPoint, transform.position, transform.rotation);
@@ -137,8 +137,8 @@ public class Shield : MonoBehaviour
 
             else if (bullet.bulletType == Bullet.BulletType.railgunBullet || bullet.bulletType == Bullet.BulletType.flameBullet)
             {
-                createOnce = Random.Range(1, 10);
-                if (createOnce == 2)
+                hitRoll = Random.Range(1, 10);
+                if (hitRoll == 2)
                 {
                     ShieldHit(bullet.HitPoints);
                     GameObject normHP = Instantiate(hitPoint, transform.position, transform.rotation);
