@@ -76,8 +76,8 @@ namespace Localization
 			// Only Localize components get refreshed. LocalizeMeshText instances keep their old
 			// text.
 			Localize[] localizeObjects = Object.FindObjectsOfType<Localize>();
-			for ( int I = 0; I < localizeObjects.Length; ++I ) {
-				localizeObjects[I].UpdateLocale();
+			for ( int i = 0; i < localizeObjects.Length; ++i ) {
+				localizeObjects[i].UpdateLocale();
 			}
 		}
 	}
